@@ -220,7 +220,7 @@ namespace GBLibMaker
             int Tmp_Size = NumOfFiles * 18 * 4 + 2;
 
             // Positions are addresses in the 0x4000-0x7FFF bank window, with banks counted from
-            // the start of GBLIB.bin. Address a in bank b is file offset b*0x4000 + a - 0x4000, so
+            // the start of gblib.bin. Address a in bank b is file offset b*0x4000 + a - 0x4000, so
             // bank 2, 0x4010 is offset 0x8010.
             Tmp_Size += 16 * 1024;
 
@@ -421,8 +421,7 @@ namespace GBLibMaker
                 }
             }
 
-            // Windows paths ignore case, so this is the gblib.bin that RomBuilder reads.
-            System.IO.FileStream File = new System.IO.FileStream("GBLIB.bin", System.IO.FileMode.Create, System.IO.FileAccess.Write);
+            System.IO.FileStream File = new System.IO.FileStream("gblib.bin", System.IO.FileMode.Create, System.IO.FileAccess.Write);
 
 
             //ファイル数書き込み
@@ -504,7 +503,7 @@ namespace GBLibMaker
 
             if (radioButton1.Checked == true)
             {
-                // The chosen font reader image goes in front of GBLIB.bin in gblib.gbc.
+                // The chosen font reader image goes in front of gblib.bin in gblib.gbc.
                 RomBuilder.OutPutROM("gblib_naga10.gb");
             }
             if (radioButton2.Checked == true)
