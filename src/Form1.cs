@@ -88,7 +88,7 @@ namespace GBLibMaker
         }
 
         //ソート
-        private void listView1_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
+        private void listView1_PreviewKeyDown(object sender, System.Windows.Forms.PreviewKeyDownEventArgs e)
         {
 
             if (listView1.Items.Count == 0)
