@@ -65,7 +65,7 @@ namespace GBLibMaker
             foreach (string FileName in (string[])e.Data.GetData(DataFormats.FileDrop))
             {
                 System.IO.FileInfo fi = new System.IO.FileInfo(FileName);
-                if (fi.Extension.ToLower() != ".txt") break;
+                if (fi.Extension.ToLower() != ".txt") continue;
                 ListViewItem item = new ListViewItem();
                 item.Text = System.IO.Path.GetFileName(FileName);
                 item.SubItems.Add("");
@@ -389,7 +389,7 @@ namespace GBLibMaker
             }
 
             //バンク数が上限を超えたら止める
-            if (Bank[NumOfFiles - 1, NumOfPages[NumOfFiles - 1]] > MaxBank)
+            if (Bank[NumOfFiles - 1, Math.Max(NumOfPages[NumOfFiles - 1], 0)] > MaxBank)
             {
                 MessageBox.Show("文書が多すぎて格納できません。");
                 return;

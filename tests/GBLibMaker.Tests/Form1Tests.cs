@@ -114,15 +114,15 @@ namespace GBLibMaker.Tests
         }
 
         [Fact]
-        public void DropAddsTextsUntilOneIsNotTxt()
+        public void DropAddsTheTextsAndSkipsOtherFiles()
         {
             string a = Write("a.txt", new byte[3]), b = Write("b.TXT", new byte[5]);
             Drop(a, b, Write("c.bin", new byte[7]), Write("d.txt", new byte[11]));
 
             Assert.Equal(new[] { "a.txt", "", "", "3", a }, List.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(sub => sub.Text));
-            Assert.Equal(new[] { "a.txt", "b.TXT" }, Names());
-            Assert.Equal("2texts", Control<Label>("label1").Text);
-            Assert.Equal("8 bytes", Control<Label>("label2").Text);
+            Assert.Equal(new[] { "a.txt", "b.TXT", "d.txt" }, Names());
+            Assert.Equal("3texts", Control<Label>("label1").Text);
+            Assert.Equal("19 bytes", Control<Label>("label2").Text);
         }
 
         [Fact]
@@ -248,6 +248,20 @@ namespace GBLibMaker.Tests
             byte[] rom = File.ReadAllBytes("gblib.gbc");
             Assert.Equal(65536, rom.Length);
             Assert.Equal(1, rom[0x148]);
+        }
+
+        [Fact]
+        public void OutputTakesAnEmptyLastText()
+        {
+            Drop(Write("a.txt", new byte[] { 0x41 }), Write("empty.txt", new byte[0]));
+
+            Output();
+
+            // The empty text keeps -1 as its last page index and gets no page-table entries.
+            int text = 2 + 72 * 2, tables = text + 1;
+            byte[] bin = File.ReadAllBytes("gblib.bin");
+            Assert.Equal(Le(0, Address(tables + 3), Address(tables), -1), bin.Skip(2 + 72).Take(8));
+            Assert.Equal(Entry(text), bin.Skip(tables));
         }
 
         [Fact]
