@@ -245,7 +245,7 @@ namespace GBLibMaker
                 return;
             }
 
-            //書込み・改ページ情報作成segment
+            //書込み・改ページ情報作成
             for (int i = 0; i < NumOfFiles; i++)
             {
                 string FileName = listView1.Items[i].SubItems[4].Text;
@@ -268,7 +268,7 @@ namespace GBLibMaker
                 NumOfPages[i] = 0;
                 // Page 0 starts at the cursor, which carries on from the previous file, so texts
                 // sit back to back in list order.
-                Bank[i, 0] = Tmp_Bank; ;
+                Bank[i, 0] = Tmp_Bank;
                 Abs[i, 0] = Tmp_Size;
 
 
