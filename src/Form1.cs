@@ -321,7 +321,7 @@ namespace GBLibMaker
                         int Tmp_Bank1 = Tmp_Bank;
                         // Saved before the bytes are counted, so a character pushed onto a new
                         // page is recorded as that page's first byte.
-                        int Tmp_File = Tmp_Size;
+                        int Tmp_Size1 = Tmp_Size;
 
                         //バンクが一杯の場合は次のバンクへ
                         for (int j = 0; j < 2; j++)
@@ -348,7 +348,7 @@ namespace GBLibMaker
                                 Y = 0;
                                 NumOfPages[i]++;
                                 Bank[i, NumOfPages[i]] = Tmp_Bank1;
-                                Abs[i, NumOfPages[i]] = Tmp_File;
+                                Abs[i, NumOfPages[i]] = Tmp_Size1;
                             }
                         }
                         // The check above keeps X at 28 or below here, so X never passes 30.
@@ -477,13 +477,13 @@ namespace GBLibMaker
             for (int i = 0; i < NumOfFiles; i++)
             {
                 // Raw bytes, in the same order the positions were counted.
-                System.IO.FileStream OutFile = new System.IO.FileStream(listView1.Items[i].SubItems[4].Text, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                System.IO.FileStream InFile = new System.IO.FileStream(listView1.Items[i].SubItems[4].Text, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 int b;
-                while ((b = OutFile.ReadByte()) != -1)
+                while ((b = InFile.ReadByte()) != -1)
                 {
                     File.WriteByte((byte)b);
                 }
-                OutFile.Close();
+                InFile.Close();
             }
 
             //改ページ情報書き込み
