@@ -118,10 +118,8 @@ namespace GBLibMaker
             }
 
             // Stored high byte first; zero padding leaves the sum unchanged.
-            UInt64 chk_w1 = chk_w >> 8;
-            UInt64 chk_w2 = chk_w & 0xff;
-            code[0x14e] = (byte)chk_w1;
-            code[0x14f] = (byte)chk_w2;
+            code[0x14e] = (byte)(chk_w >> 8);
+            code[0x14f] = (byte)(chk_w & 0xff);
 
             //ファイル書込みモジュールここから
 
